@@ -5,7 +5,6 @@ using System.Configuration;
 using System.Data;
 using System.Globalization;
 using GeneXus.Application;
-using GeneXus.Data;
 using Microsoft.Data.Sqlite;
 
 namespace GeneXus.Data
