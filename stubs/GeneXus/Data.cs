@@ -313,12 +313,18 @@ namespace GeneXus.Data.NTier
 
 			public void SetParameter(int id, string value)
 			{
-				command.Parameters.AddWithValue((string)((object[])parameters[id - 1])[0], value);
+				bind(id, value);
 			}
 
 			public void setNull(int id, SqlDbType type)
 			{
-				command.Parameters.AddWithValue((string)((object[])parameters[id - 1])[0], DBNull.Value);
+				bind(id, DBNull.Value);
+			}
+
+			/* The parameter takes the name that the cursor's definition gives the id'th one. */
+			private void bind(int id, object value)
+			{
+				command.Parameters.AddWithValue((string)((object[])parameters[id - 1])[0], value);
 			}
 		}
 	}
