@@ -5,7 +5,6 @@ using GeneXus.Export;
 using GeneXus.Procedure;
 using GeneXus.Utils;
 using System;
-using System.Collections.Specialized;
 using System.Configuration;
 
 namespace GeneXus.Programs {
@@ -65,8 +64,7 @@ namespace GeneXus.Programs {
 
 		void executePrivate() {
 			try {
-				NameValueCollection NVC = ConfigurationManager.AppSettings;
-				AV10VALOR = NVC.Get((string)(AV9KEY));
+				AV10VALOR = ConfigurationManager.AppSettings.Get(AV9KEY);
 				AV8ERROR = "N";
 			} catch (Exception E) {
 				AV10VALOR = E.Message;
