@@ -120,7 +120,7 @@ namespace GeneXus.Programs {
 			A195ArcFch = DateTime.MinValue;
 			A8ArcID = "";
 			A196ArcNom = "";
-			AV8FILE = new GxFile( (string)(context.GetPhysicalPath()));
+			AV8FILE = new GxFile( context.GetPhysicalPath());
 			pr_default = new DataStoreProvider(context, new GeneXus.Programs.prc_seg_borrar_file__default(),
 				new Object[][] {
 					new Object[] {
