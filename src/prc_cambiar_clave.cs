@@ -23,7 +23,6 @@ namespace GeneXus.Programs
 		private string A679UsePass;
 		private string AV15UseKey;
 		private string AV16UseClave;
-		private string GXt_char1;
 		private bool n674UseKey;
 		private bool n663UseClave;
 		private string AV13UseCod;
@@ -135,9 +134,7 @@ namespace GeneXus.Programs
 				n674UseKey = P00452_n674UseKey[0];
 				A663UseClave = P00452_A663UseClave[0];
 				n663UseClave = P00452_n663UseClave[0];
-				GXt_char1 = A679UsePass;
-				new prc_seg_desencriptar(context ).execute(  A663UseClave,  A674UseKey, out  GXt_char1) ;
-				A679UsePass = GXt_char1;
+				new prc_seg_desencriptar(context ).execute(  A663UseClave,  A674UseKey, out  A679UsePass) ;
 				AV19GXLvl4 = 1;
 				if ( StringUtil.StrCmp(AV8act_UsePass, A679UsePass) == 0 )
 				{
@@ -153,9 +150,7 @@ namespace GeneXus.Programs
 							else
 							{
 								AV15UseKey = Crypto.GetEncryptionKey();
-								GXt_char1 = AV16UseClave;
-								new prc_seg_encriptar(context ).execute(  AV11nue1_UsePass,  AV15UseKey, out  GXt_char1) ;
-								AV16UseClave = GXt_char1;
+								new prc_seg_encriptar(context ).execute(  AV11nue1_UsePass,  AV15UseKey, out  AV16UseClave) ;
 								A663UseClave = AV16UseClave;
 								n663UseClave = false;
 								A674UseKey = AV15UseKey;
@@ -226,7 +221,6 @@ namespace GeneXus.Programs
 			A679UsePass = "";
 			AV15UseKey = "";
 			AV16UseClave = "";
-			GXt_char1 = "";
 			pr_default = new DataStoreProvider(context, new GeneXus.Programs.prc_cambiar_clave__default(),
 				new Object[][] {
 					new Object[] {
