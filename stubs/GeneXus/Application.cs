@@ -20,13 +20,12 @@ namespace GeneXus.Application
 	public class GxContext : IGxContext
 	{
 		internal Dictionary<string, GxDataStore> DataStores = new Dictionary<string, GxDataStore>();
-		private string theme;
 
 		public short Gx_err { get; set; }
 
+		/* No page is drawn here, so the theme goes unused. */
 		public void SetDefaultTheme(string theme)
 		{
-			this.theme = theme;
 		}
 
 		public void SetSubmitInitialConfig(IGxContext context)
